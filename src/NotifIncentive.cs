@@ -1,0 +1,45 @@
+using System;
+using Engine;
+
+public class NotifIncentive : Incentive
+{
+	public Notif Notif;
+
+	public int ForcedNotifID;
+
+	public override void Refresh()
+	{
+		if (this.Notif != null)
+		{
+			this.Notif.Fire();
+		}
+		base.Refresh();
+	}
+
+	public override void Clear()
+	{
+		if (this.Notif != null)
+		{
+			this.Notif.Cancel();
+		}
+		base.Clear();
+	}
+
+	/// <summary>
+	/// Pushes a time into the 10:00–22:00 local window. 07:30 gains 2.5 h, so 10:00. 23:00 gains 11
+	/// h, so 10:00 next day.
+	/// </summary>
+	public DateTime EnsureGoodTiming(DateTime time)
+	{
+		DateTime dateTime = Util.ConvertToLocal(time);
+		if (dateTime.TimeOfDay.TotalHours < 10.0)
+		{
+			time += TimeSpan.FromHours(10.0 - dateTime.TimeOfDay.TotalHours);
+		}
+		else if (dateTime.TimeOfDay.TotalHours > 22.0)
+		{
+			time += TimeSpan.FromHours(10.0 + (dateTime.TimeOfDay.TotalHours - 22.0));
+		}
+		return time;
+	}
+}
