@@ -74,9 +74,11 @@ public class FBViralDialog : MonoBehaviour
         InviteButton.enabled = false;
         if (UserManager.Instance.GetExperiment("FBInvite") == 1)
         {
+            UserManager.Instance.SendInvites(InviteTargets, "InviteBounty", InviteCallback);
         }
         else if (UserManager.Instance.GetExperiment("FBInvite") == 2)
         {
+            UserManager.Instance.SendInvites(InviteTargets, "InstallBounty", InviteCallback);
         }
     }
 

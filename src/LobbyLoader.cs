@@ -46,8 +46,8 @@ public class LobbyLoader
 		if (Asset != null)
 		{
 			// The prefab name is the filename up to its first dot, e.g. "Jungle.unity3d" gives
-			// "Jungle"; a filename with no dot makes IndexOf return -1 and Substring throw.
-			string prefabName = LobbyConfig.Filename.Substring(0, LobbyConfig.Filename.IndexOf("." ));
+			// "Jungle"; a filename with no dot is the name itself.
+			string prefabName = LobbyConfig.Filename.Split('.')[0];
 			
 			AssetBundleRequest prefabRequest =  Asset.LoadAsync(prefabName, typeof(GameObject));
 

@@ -4,7 +4,7 @@ using Engine;
 
 internal class Util
 {
-    public static string CreditFormat(double value, bool roundToThousands, bool roundToMillions, DecimalFormat decimals)
+    public static string CreditFormat(double value, bool roundToThousands = false, bool roundToMillions = false, DecimalFormat decimals = DecimalFormat.NoDecimals)
     {
         string abbrev = string.Empty;
 

@@ -1,0 +1,7 @@
+public enum BigWinType
+{
+	BigWin,
+	MegaWin,
+	EpicWin,
+	FiveOfAKind
+}

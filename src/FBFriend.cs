@@ -1,0 +1,7 @@
+/// <summary>
+/// A Facebook friend of the player.
+/// </summary>
+public class FBFriend
+{
+	public string ID;
+}

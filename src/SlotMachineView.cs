@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A slot machine shown on the lobby map.
+/// </summary>
+public class SlotMachineView : MonoBehaviour
+{
+}
