@@ -57,13 +57,15 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Reads file:// URLs; what it fetched stays in the in-memory cache under its version.
+	/// Reads file:// URLs; once done, what it fetched stays in the in-memory cache under its version.
 	/// </summary>
 	public class WWW : AsyncOperation
 	{
-		internal static Dictionary<string, KeyValuePair<int, byte[]>> Cache = new Dictionary<string, KeyValuePair<int, byte[]>>();
+		internal static Dictionary<string, WWW> Cache = new Dictionary<string, WWW>();
 
 		private byte[] bytes;
+
+		internal int version;
 
 		private string url;
 
@@ -76,16 +78,16 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
-			var www = new WWW { url = url };
+			var www = new WWW { url = url, version = version };
 			string path = url.Substring("file://".Length);
 			if (Caching.IsVersionCached(url, version))
 			{
-				www.bytes = Cache[url].Value;
+				www.bytes = Cache[url].bytes;
 			}
 			else if (File.Exists(path))
 			{
 				www.bytes = File.ReadAllBytes(path);
-				Cache[url] = new KeyValuePair<int, byte[]>(version, www.bytes);
+				Cache[url] = www;
 			}
 			else
 			{
@@ -132,7 +134,8 @@ namespace UnityEngine
 
 		public static bool IsVersionCached(string url, int version)
 		{
-			return WWW.Cache.ContainsKey(url) && WWW.Cache[url].Key == version;
+			WWW www;
+			return WWW.Cache.TryGetValue(url, out www) && www.version == version && www.isDone;
 		}
 
 		public static bool CleanCache()
