@@ -40,6 +40,7 @@ public class BigWin : MonoBehaviour
 		toDrop.transform.localPosition = new Vector3(0f, 450f, 0f);
 
 		Sequence seq = new Sequence();
+		animation = seq;
 		seq.Insert(0.25f, HOTween.To(WinningText, 0.125f, new TweenParms().Prop("scale", new Vector3(25, 25, 25)).Ease(EaseType.EaseOutQuad)));
 		seq.Insert(0.375f, HOTween.To(WinningText, 0.25f, new TweenParms().Prop("scale", new Vector3(20, 20, 20)).Ease(EaseType.EaseInQuad)));
 		seq.Insert(0.00f, HOTween.To(toDrop.transform, 0.25f, new TweenParms().Prop("localPosition",  new Vector3(0, 330, 0)).Ease(EaseType.Linear)));
@@ -179,6 +180,7 @@ public class BigWin : MonoBehaviour
 
 
 		Sequence seq = new Sequence();
+		animation = seq;
 
 		seq.Insert(0, HOTween.To(this, 0.125f, new TweenParms().Prop("WinningTextFlash", 0.5f).Ease(EaseType.EaseOutQuad)));
 		seq.Insert(0.125f, HOTween.To(this, 0.25f, new TweenParms().Prop("WinningTextFlash", 0).Ease(EaseType.EaseInQuad)));
@@ -221,7 +223,8 @@ public class BigWin : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Stops the sequence and hides all tier sprites at once, without fading them out.
+	/// Stops the coroutine and the last sequence it played, and hides all tier sprites at once,
+	/// without fading them out.
 	/// </summary>
 	public void CancelBigWin()
 	{

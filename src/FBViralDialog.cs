@@ -35,6 +35,11 @@ public class FBViralDialog : MonoBehaviour
         UserManager.Instance.OnFBFriendsUpdated += Instance_OnFBFriendsUpdated;
     }
 
+    void OnDestroy()
+    {
+        UserManager.Instance.OnFBFriendsUpdated -= Instance_OnFBFriendsUpdated;
+    }
+
     private void CloseButton_OnClick()
     {
         Close();

@@ -28,9 +28,9 @@ public class GenericTextDialog : MonoBehaviour
         Vector3 pos = CloseButton.transform.localPosition;
         if (actionExists)
         {
-            // Handlers are added with +=, and Trigger clears them after each use so one Show's
+            // Each Show replaces the action, and Trigger clears it after each use so one Show's
             // action does not run on a later Show.
-            OnAction += onAction;
+            OnAction = onAction;
             pos.x = -85;
         }
         else
@@ -53,23 +53,24 @@ public class GenericTextDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the dialog before calling the action, so the action can safely open this dialog again;
-    /// OnClose is reset afterwards, so callers set it again before each Show.
+    /// Hides the dialog and resets OnClose and the action before calling them, so the action can
+    /// safely open this dialog again; callers set OnClose again before each Show.
     /// </summary>
     private void Trigger(System.Action action)
     {
         gameObject.SetActive(false);
+        System.Action onClose = OnClose;
+        OnClose = null;
+        OnAction = null;
 
         if (action != null)
         {
             action();
         }
 
-        if (OnClose != null)
+        if (onClose != null)
         {
-            OnClose();
+            onClose();
         }
-        OnClose = null;
-        OnAction = null;
     }
 }

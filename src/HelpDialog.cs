@@ -127,9 +127,8 @@ public class HelpDialog : MonoBehaviour
                 }
             }
 
-            // The scroll length uses 100 per row while rows are spaced 70, and separators add
-            // nothing.
-            Scroll.ContentLength = windowCount * 100;
+            // The scroll length is the height laid out: 70 per row and 20 per separator.
+            Scroll.ContentLength = 70 - y;
         }
     }
 

@@ -26,8 +26,8 @@ public class NotifIncentive : Incentive
 	}
 
 	/// <summary>
-	/// Pushes a time into the 10:00–22:00 local window. 07:30 gains 2.5 h, so 10:00. 23:00 gains 11
-	/// h, so 10:00 next day.
+	/// Pushes a time into the 10:00–22:00 local window. 07:30 gains 2.5 h, so 10:00. 22:30 gains
+	/// 11.5 h and 23:00 gains 11 h, so 10:00 next day.
 	/// </summary>
 	public DateTime EnsureGoodTiming(DateTime time)
 	{
@@ -38,7 +38,7 @@ public class NotifIncentive : Incentive
 		}
 		else if (dateTime.TimeOfDay.TotalHours > 22.0)
 		{
-			time += TimeSpan.FromHours(10.0 + (dateTime.TimeOfDay.TotalHours - 22.0));
+			time += TimeSpan.FromHours(10.0 + (24.0 - dateTime.TimeOfDay.TotalHours));
 		}
 		return time;
 	}

@@ -162,7 +162,7 @@ public class MachineScreenTests : GameTest
 		Assert.Equal(new Vector3(133, 70, -5), text.transform.localPosition);
 		Assert.Equal(new Vector3(127, -10, -5), content.GetChild(1).localPosition);
 		Assert.Equal(new Vector3(133, -20, -5), symbol.transform.localPosition);
-		Assert.Equal(200, help.Scroll.ContentLength);
+		Assert.Equal(160, help.Scroll.ContentLength);
 		Assert.Equal("Wilds", text.Text.committedText);
 		Assert.Equal(0.5, text.Sprite.scale.x, 5);
 		Assert.Equal(new Rect(0, 0.5f, 1, 0.25f), symbol.Sprite.ClipRect);
@@ -191,6 +191,15 @@ public class MachineScreenTests : GameTest
 		Assert.Equal(-5, dialog.CloseButton.transform.localPosition.x);
 		dialog.CloseButton.Click();
 		Assert.Equal(new[] { 1, 1 }, new[] { acted, closed });
+
+		// An action that opens the dialog again keeps the new action and OnClose for the next click.
+		dialog.OnClose = () => closed++;
+		dialog.Show("Spin?", () => { dialog.Show("Again?", () => acted++); dialog.OnClose = () => closed += 10; });
+		dialog.ActionButton.Click();
+		Assert.Equal(2, closed);
+		Assert.True(dialog.gameObject.activeSelf);
+		dialog.ActionButton.Click();
+		Assert.Equal(new[] { 2, 12 }, new[] { acted, closed });
 	}
 
 	[Fact]

@@ -64,6 +64,7 @@ namespace UnityEngine
 			obj.destroyed = true;
 			if (obj is GameObject go)
 			{
+				go.components.OfType<MonoBehaviour>().ToList().ForEach(b => Frames.Send(b, "OnDestroy"));
 				Frames.Scene.Remove(go);
 				go.components.ForEach(c => c.destroyed = true);
 				go.transform.children.ToList().ForEach(t => Destroy(t.gameObject));
