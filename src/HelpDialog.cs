@@ -35,7 +35,6 @@ public class HelpDialog : MonoBehaviour
         if(config.PaytableLayout != null)
         {
             float y = 70;
-            int windowCount = 0;
             foreach(PaytableEntry obj in config.PaytableLayout)
             {
 
@@ -90,7 +89,6 @@ public class HelpDialog : MonoBehaviour
                         textEntry.transform.parent = Content.transform;
                         textEntry.transform.localPosition = new Vector3(133, y, -5);
                         y -= 70;
-                        windowCount++;
                         break;
                     case "Symbol":
                         LoadingPanelEntry symbolEntry = Instantiate(LoadingPanelEntryPrefab) as LoadingPanelEntry;
@@ -122,7 +120,6 @@ public class HelpDialog : MonoBehaviour
                         symbolEntry.transform.parent = Content.transform;
                         symbolEntry.transform.localPosition = new Vector3(133, y, -5);
                         y -= 70;
-                        windowCount++;
                         break;
                 }
             }
