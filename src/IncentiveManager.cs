@@ -36,48 +36,48 @@ internal class IncentiveManager
 
 	public List<Incentive> CollectRewards()
 	{
-		List<Incentive> list = new List<Incentive>();
+		List<Incentive> collected = new List<Incentive>();
 		// A pending incentive is granted only inside its window, TargetTime to ExpireTime; one
 		// past ExpireTime is dropped without reward.
-		foreach (Incentive current in this.User.PendingIncentives)
+		foreach (Incentive incentive in this.User.PendingIncentives)
 		{
-			if (!current.Collected && current.TargetTime < DateTime.UtcNow && current.ExpireTime > DateTime.UtcNow)
+			if (!incentive.Collected && incentive.TargetTime < DateTime.UtcNow && incentive.ExpireTime > DateTime.UtcNow)
 			{
 				// Marking collected here lets the RemoveAll below drop it after the loop, since
 				// removing inside the foreach would break enumeration.
-				current.Collected = true;
-				if (current.Reward != null)
+				incentive.Collected = true;
+				if (incentive.Reward != null)
 				{
-					this.User.UpdateResources(current.Reward);
-					foreach (Resource current2 in current.Reward)
+					this.User.UpdateResources(incentive.Reward);
+					foreach (Resource resource in incentive.Reward)
 					{
-						if (current2.Name == "Credits")
+						if (resource.Name == "Credits")
 						{
 							// Only credits feed the inflow stats; marker resources are granted but
 							// not tracked.
-							this.User.Stats.TrackInflow("Incentive", current2.Count);
+							this.User.Stats.TrackInflow("Incentive", resource.Count);
 						}
 					}
 				}
-				list.Add(current);
+				collected.Add(incentive);
 			}
-			else if (current.ExpireTime < DateTime.UtcNow)
+			else if (incentive.ExpireTime < DateTime.UtcNow)
 			{
-				current.Collected = true;
+				incentive.Collected = true;
 			}
 		}
 		this.User.PendingIncentives.RemoveAll((Incentive i) => i.Collected);
-		if (list.Count > 0)
+		if (collected.Count > 0)
 		{
 			StatsManager.Instance.LogEvent("Incentives_CollectedRewards", new Dictionary<string, object>
 			{
 				{
 					"Count",
-					list.Count.ToString()
+					collected.Count.ToString()
 				}
 			}, false, 0L, true, 0.0, StatTarget.All);
 		}
-		return list;
+		return collected;
 	}
 
 	public void RefreshIncentives()
@@ -96,22 +96,22 @@ internal class IncentiveManager
 		}, false, 0L, false, 0.0, StatTarget.All);
 		// Clears fired notifications before each incentive re-fires its own.
 		Notif.ClearAllNotifs();
-		foreach (Incentive current in this.User.PendingIncentives)
+		foreach (Incentive incentive in this.User.PendingIncentives)
 		{
-			current.Refresh();
+			incentive.Refresh();
 		}
 	}
 
 	public void FlushDailyBonusIncentives()
 	{
 		// Copies matches into a list first so removal does not alter the list being enumerated.
-		List<Incentive> list = this.User.PendingIncentives.FindAll((Incentive i) => i is DailyBonusCollectIncentive);
-		foreach (Incentive current in list)
+		List<Incentive> dailyBonusIncentives = this.User.PendingIncentives.FindAll((Incentive i) => i is DailyBonusCollectIncentive);
+		foreach (Incentive incentive in dailyBonusIncentives)
 		{
 			// Clear cancels the scheduled phone notification; removing without it would leave a
 			// stale alert.
-			current.Clear();
-			this.User.PendingIncentives.Remove(current);
+			incentive.Clear();
+			this.User.PendingIncentives.Remove(incentive);
 		}
 	}
 
@@ -125,11 +125,11 @@ internal class IncentiveManager
 
 	public void FlushAndCreateNoonIncentive()
 	{
-		List<Incentive> list = this.User.PendingIncentives.FindAll((Incentive i) => i is NoonIncentive);
-		foreach (Incentive current in list)
+		List<Incentive> noonIncentives = this.User.PendingIncentives.FindAll((Incentive i) => i is NoonIncentive);
+		foreach (Incentive incentive in noonIncentives)
 		{
-			current.Clear();
-			this.User.PendingIncentives.Remove(current);
+			incentive.Clear();
+			this.User.PendingIncentives.Remove(incentive);
 		}
 		this.User.PendingIncentives.Add(new NoonIncentive().Init());
 	}
@@ -151,28 +151,28 @@ internal class IncentiveManager
 
 	public void AdminShift(TimeSpan time)
 	{
-		foreach (Incentive current in this.User.PendingIncentives)
+		foreach (Incentive incentive in this.User.PendingIncentives)
 		{
-			NotifIncentive notifIncentive = current as NotifIncentive;
+			NotifIncentive notifIncentive = incentive as NotifIncentive;
 			if (notifIncentive != null)
 			{
 				// Moves each notification earlier by the given span, but never into the past: the
 				// floor is one minute from now.
-				DateTime dateTime = notifIncentive.TargetTime - time;
-				if (dateTime < DateTime.UtcNow)
+				DateTime newTarget = notifIncentive.TargetTime - time;
+				if (newTarget < DateTime.UtcNow)
 				{
-					dateTime = DateTime.UtcNow + TimeSpan.FromSeconds(60.0);
+					newTarget = DateTime.UtcNow + TimeSpan.FromSeconds(60.0);
 				}
 				// Delta actually applied, e.g. a 2-day shift clamped to 1 day moves expiry and
 				// cancel range by 1 day too, keeping the window width.
-				TimeSpan timeSpan = dateTime - notifIncentive.TargetTime;
-				notifIncentive.ExpireTime += timeSpan;
-				notifIncentive.TargetTime = dateTime;
-				notifIncentive.Notif.TargetTime = dateTime;
+				TimeSpan shift = newTarget - notifIncentive.TargetTime;
+				notifIncentive.ExpireTime += shift;
+				notifIncentive.TargetTime = newTarget;
+				notifIncentive.Notif.TargetTime = newTarget;
 				if (notifIncentive is RetentionIncentive)
 				{
-					(notifIncentive as RetentionIncentive).CancelRangeMin += timeSpan;
-					(notifIncentive as RetentionIncentive).CancelRangeMax += timeSpan;
+					(notifIncentive as RetentionIncentive).CancelRangeMin += shift;
+					(notifIncentive as RetentionIncentive).CancelRangeMax += shift;
 				}
 				notifIncentive.Refresh();
 			}
@@ -182,17 +182,9 @@ internal class IncentiveManager
 	public string BuildStateText()
 	{
 		StringBuilder builder = new StringBuilder();
-		foreach (Incentive current in this.User.PendingIncentives)
+		foreach (Incentive incentive in this.User.PendingIncentives)
 		{
-			builder.Append(string.Concat(new object[]
-			{
-				current.GetType(),
-				" Target: ",
-				current.TargetTime.ToString(),
-				" Expire: ",
-				current.ExpireTime.ToString(),
-				"\r\n"
-			}));
+			builder.Append(incentive.GetType() + " Target: " + incentive.TargetTime.ToString() + " Expire: " + incentive.ExpireTime.ToString() + "\r\n");
 		}
 		return builder.ToString();
 	}
