@@ -8,18 +8,18 @@ public class NoonIncentive : NotifIncentive
 	{
 		this.ForcedNotifID = 1000;
 		base.CreationTime = DateTime.UtcNow;
-		double num = 0.0;
+		double hoursAhead;
 		// Uses device local time. Before 18:00 the target is 18:00 the next day, e.g. at 09:00, 33
 		// h ahead. From 18:00 on it is 18:00 the day after, e.g. at 20:00, 22 h ahead.
 		if (DateTime.Now.TimeOfDay.TotalHours < 18.0)
 		{
-			num = 42.0 - DateTime.Now.TimeOfDay.TotalHours;
+			hoursAhead = 42.0 - DateTime.Now.TimeOfDay.TotalHours;
 		}
 		else
 		{
-			num = 24.0 - (DateTime.Now.TimeOfDay.TotalHours - 18.0);
+			hoursAhead = 24.0 - (DateTime.Now.TimeOfDay.TotalHours - 18.0);
 		}
-		base.TargetTime = this.EnsureGoodTiming(DateTime.UtcNow + TimeSpan.FromHours(num));
+		base.TargetTime = this.EnsureGoodTiming(DateTime.UtcNow + TimeSpan.FromHours(hoursAhead));
 		// Collectable for six hours after the target.
 		base.ExpireTime = base.TargetTime + TimeSpan.FromHours(6.0);
 		this.Notif = new Notif

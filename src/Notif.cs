@@ -55,7 +55,7 @@ public class Notif
 		if (this.TargetTime > DateTime.UtcNow)
 		{
 			// Delay in whole seconds until delivery.
-			int time = Convert.ToInt32((this.TargetTime - DateTime.UtcNow).TotalSeconds);
+			int delaySeconds = Convert.ToInt32((this.TargetTime - DateTime.UtcNow).TotalSeconds);
 			// Cancels the previous scheduling, or anything under the forced ID, so refiring does
 			// not duplicate.
 			if (this.NotifID != -1)
@@ -67,7 +67,7 @@ public class Notif
 				ELANManager.CancelLocalNotification(this.ForcedID);
 			}
 			// Keeps the ID returned by the platform for later cancels.
-			this.NotifID = ELANManager.SendNotification(this.Title, this.Subtitle, time, this.ForcedID);
+			this.NotifID = ELANManager.SendNotification(this.Title, this.Subtitle, delaySeconds, this.ForcedID);
 		}
 	}
 

@@ -31,14 +31,14 @@ public class NotifIncentive : Incentive
 	/// </summary>
 	public DateTime EnsureGoodTiming(DateTime time)
 	{
-		DateTime dateTime = Util.ConvertToLocal(time);
-		if (dateTime.TimeOfDay.TotalHours < 10.0)
+		DateTime localTime = Util.ConvertToLocal(time);
+		if (localTime.TimeOfDay.TotalHours < 10.0)
 		{
-			time += TimeSpan.FromHours(10.0 - dateTime.TimeOfDay.TotalHours);
+			time += TimeSpan.FromHours(10.0 - localTime.TimeOfDay.TotalHours);
 		}
-		else if (dateTime.TimeOfDay.TotalHours > 22.0)
+		else if (localTime.TimeOfDay.TotalHours > 22.0)
 		{
-			time += TimeSpan.FromHours(10.0 + (24.0 - dateTime.TimeOfDay.TotalHours));
+			time += TimeSpan.FromHours(10.0 + (24.0 - localTime.TimeOfDay.TotalHours));
 		}
 		return time;
 	}

@@ -13,10 +13,10 @@ public class RetentionIncentive : NotifIncentive
 		this.ForcedNotifID = forcedID;
 		base.CreationTime = DateTime.UtcNow;
 		base.TargetTime = this.EnsureGoodTiming(DateTime.UtcNow + TimeSpan.FromDays(daysFromNow));
-		DateTime dateTime = Util.ConvertToLocal(base.TargetTime);
+		DateTime localTarget = Util.ConvertToLocal(base.TargetTime);
 		// Spans the whole local day of the target, from local midnight to the next midnight.
-		this.CancelRangeMin = base.TargetTime - TimeSpan.FromHours(dateTime.TimeOfDay.TotalHours);
-		this.CancelRangeMax = base.TargetTime + TimeSpan.FromHours(24.0 - dateTime.TimeOfDay.TotalHours);
+		this.CancelRangeMin = base.TargetTime - TimeSpan.FromHours(localTarget.TimeOfDay.TotalHours);
+		this.CancelRangeMax = base.TargetTime + TimeSpan.FromHours(24.0 - localTarget.TimeOfDay.TotalHours);
 		// Collectable for one day after the target time.
 		base.ExpireTime = base.TargetTime + TimeSpan.FromDays(1.0);
 		this.Notif = new Notif
@@ -33,7 +33,7 @@ public class RetentionIncentive : NotifIncentive
 			new Resource
 			{
 				Name = "Credits",
-				Count = (double)rewardAmount
+				Count = rewardAmount
 			},
 			new Resource
 			{
