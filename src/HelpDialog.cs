@@ -35,14 +35,14 @@ public class HelpDialog : MonoBehaviour
         if(config.PaytableLayout != null)
         {
             float y = 70;
-            foreach(PaytableEntry obj in config.PaytableLayout)
+            foreach(PaytableEntry entry in config.PaytableLayout)
             {
 
-                float startY = 1;
-                float startX = 0;
+                float clipHeight = 1;
+                float clipY = 0;
                 int row = 1;
                 int column = 1;
-                switch(obj.Type)
+                switch(entry.Type)
                 {
                     case "Seperator":
                         y-= 10;
@@ -53,22 +53,22 @@ public class HelpDialog : MonoBehaviour
                         break;
                     case "Text":
                         LoadingPanelEntry textEntry = Instantiate(LoadingPanelEntryPrefab) as LoadingPanelEntry;
-                        textEntry.Text.text = obj.Text;
+                        textEntry.Text.text = entry.Text;
                         textEntry.Text.Commit();
-                        string spriteStr = obj.Image;
+                        string spriteStr = entry.Image;
                         // "name:row:column" picks one cell from a vertical strip of column cells.
-                        // E.g. "sym:2:4": startY 0.25, startX 1 - 0.5 = 0.5, so the clip shows the
+                        // E.g. "sym:2:4": clipHeight 0.25, clipY 1 - 0.5 = 0.5, so the clip shows the
                         // band from 0.5 to 0.75.
-                        if(obj.Image.Contains(":"))
+                        if(entry.Image.Contains(":"))
                         {
-                            string[] sprite = obj.Image.Split(':');
+                            string[] sprite = entry.Image.Split(':');
                             spriteStr = sprite[0];
                             // Convert.ToInt32 throws on a non-number part, and a short image
                             // string throws on the index.
                             row = Convert.ToInt32(sprite[1]);
                             column = Convert.ToInt32(sprite[2]);
-                            startY = 1.0f/column;
-                            startX = 1-startY*row;
+                            clipHeight = 1.0f/column;
+                            clipY = 1-clipHeight*row;
                             textEntry.Sprite.SetSprite(spriteSource, spriteStr);
                             // Moves the sprite so the chosen cell's centre lines up with where the
                             // whole sprite's centre was.
@@ -78,12 +78,12 @@ public class HelpDialog : MonoBehaviour
                         {
                             textEntry.Sprite.SetSprite(spriteSource, spriteStr);
                         }
-                        textEntry.Sprite.ClipRect = new Rect(0,startX,1,1*startY);
+                        textEntry.Sprite.ClipRect = new Rect(0,clipY,1,clipHeight);
                         // Scales the longer visible side, width or clipped height, to 7.5 units.
                         float scaleText = 7.5000005f/textEntry.Sprite.GetBounds().size.x;
-                        if(textEntry.Sprite.GetBounds().size.y*startY > textEntry.Sprite.GetBounds().size.x)
+                        if(textEntry.Sprite.GetBounds().size.y*clipHeight > textEntry.Sprite.GetBounds().size.x)
                         {
-                            scaleText = 7.5000005f/(textEntry.Sprite.GetBounds().size.y*startY);
+                            scaleText = 7.5000005f/(textEntry.Sprite.GetBounds().size.y*clipHeight);
                         } 
                         textEntry.Sprite.scale = new Vector3(scaleText, scaleText, scaleText);
                         textEntry.transform.parent = Content.transform;
@@ -92,17 +92,17 @@ public class HelpDialog : MonoBehaviour
                         break;
                     case "Symbol":
                         LoadingPanelEntry symbolEntry = Instantiate(LoadingPanelEntryPrefab) as LoadingPanelEntry;
-                        symbolEntry.Text.text = GenerateSymbolText(obj.Symbol, config);
+                        symbolEntry.Text.text = GenerateSymbolText(entry.Symbol, config);
                         symbolEntry.Text.Commit();
-                        string spriteSymStr = obj.Image;
-                        if(obj.Image.Contains(":"))
+                        string spriteSymStr = entry.Image;
+                        if(entry.Image.Contains(":"))
                         {
-                            string[] sprite = obj.Image.Split(':');
+                            string[] sprite = entry.Image.Split(':');
                             spriteSymStr = sprite[0];
                             row = Convert.ToInt32(sprite[1]);
                             column = Convert.ToInt32(sprite[2]);
-                            startY = 1.0f/column;
-                            startX = 1-startY*row;
+                            clipHeight = 1.0f/column;
+                            clipY = 1-clipHeight*row;
                             symbolEntry.Sprite.SetSprite(spriteSource, spriteSymStr);
                             symbolEntry.Sprite.transform.localPosition = new Vector3(symbolEntry.Sprite.transform.localPosition.x, symbolEntry.Sprite.transform.localPosition.y - (symbolEntry.Sprite.GetBounds().size.y/2) +(symbolEntry.Sprite.GetBounds().size.y/column)*(row-.5f), symbolEntry.Sprite.transform.localPosition.z);
                         }
@@ -110,11 +110,11 @@ public class HelpDialog : MonoBehaviour
                         {
                             symbolEntry.Sprite.SetSprite(spriteSource, spriteSymStr);
                         }
-                        symbolEntry.Sprite.ClipRect = new Rect(0,startX,1,1*startY);
+                        symbolEntry.Sprite.ClipRect = new Rect(0,clipY,1,clipHeight);
                         float scaleSym = 7.5000005f/symbolEntry.Sprite.GetBounds().size.x;
-                        if(symbolEntry.Sprite.GetBounds().size.y*startY > symbolEntry.Sprite.GetBounds().size.x)
+                        if(symbolEntry.Sprite.GetBounds().size.y*clipHeight > symbolEntry.Sprite.GetBounds().size.x)
                         {
-                            scaleSym = 7.5000005f/(symbolEntry.Sprite.GetBounds().size.y*startY);
+                            scaleSym = 7.5000005f/(symbolEntry.Sprite.GetBounds().size.y*clipHeight);
                         } 
                         symbolEntry.Sprite.scale = new Vector3(scaleSym, scaleSym, scaleSym);
                         symbolEntry.transform.parent = Content.transform;
