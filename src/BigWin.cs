@@ -241,7 +241,5 @@ public class BigWin : MonoBehaviour
 			sprite.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 			sprite.gameObject.SetActive(false);
 		}
-
-		return;
 	}
 }

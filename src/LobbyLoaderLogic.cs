@@ -17,9 +17,9 @@ public class LobbyLoaderLogic : MonoBehaviour
 		// Orthographic sorting orders transparent sprites by depth instead of by distance to the
 		// camera.
 		this.LoadCam.transparencySortMode = TransparencySortMode.Orthographic;
-		UILogic uILogic = (UILogic)UnityEngine.Object.FindObjectOfType(typeof(UILogic));
+		UILogic uiLogic = (UILogic)UnityEngine.Object.FindObjectOfType(typeof(UILogic));
 		// Hides the main UI camera while the loading screen renders.
-		uILogic.Camera.gameObject.SetActive(false);
+		uiLogic.Camera.gameObject.SetActive(false);
 		base.StartCoroutine(this.LoadLobbyAsync());
 
 	}
@@ -58,9 +58,9 @@ public class LobbyLoaderLogic : MonoBehaviour
 					path = path.Substring(0, path.Length - 8);
 				}
 				Debug.Log ("Attempting to load local lobby from: " + path);
-				GameObject binary = (GameObject)Resources.Load (path);
-				if (binary != null) {
-					LobbyLogic.LobbyBG = binary;
+				GameObject lobbyBG = (GameObject)Resources.Load (path);
+				if (lobbyBG != null) {
+					LobbyLogic.LobbyBG = lobbyBG;
 				}
 			}
 		}
